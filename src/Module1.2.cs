@@ -30,11 +30,18 @@ internal partial class Module1
     {
         ofs((NETConstructor*)a);
     }
+    /// <summary>
+    /// Frees the handle of the ConstructorInfo that the constructor record holds first.
+    /// </summary>
+    internal unsafe static void ofs(NETConstructor* a)
+    {
+        FreeConstructorHandle((OpaqueRecord8B*)a);
+    }
     internal unsafe static void CopyObjectToTarget(NETTypeObject* src, NETTypeObject* dst)
     {
         object a_;
-        a_ = nxj((OpaqueRecord8A*)src);
-        nva(dst, a_);
+        a_ = GetObjectHandleTarget((OpaqueRecord8A*)src);
+        AllocateTypeObjectHandle(dst, a_);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ClassInfoAlwaysTrue(NETInterfaceImplClassInfo* a)
@@ -73,7 +80,7 @@ internal partial class Module1
         local_nettarget__ = null;
         if (netObj != null)
         {
-            local_nettarget__ = nxj((OpaqueRecord8A*)netObj);
+            local_nettarget__ = GetObjectHandleTarget((OpaqueRecord8A*)netObj);
         }
         return local_nettarget__;
     }
@@ -562,6 +569,20 @@ internal partial class Module1
         handlePtr = new IntPtr(*((long*)a));
         handle = (GCHandle)handlePtr;
         return (Dictionary<WeakReference, NETObjectAdapter>)handle.Target;
+    }
+    /// <summary>
+    /// The module's adapter table, from the slot that the load step made.
+    /// </summary>
+    internal unsafe static Dictionary<WeakReference, NETObjectAdapter> psx()
+    {
+        return GetAdapterTable(adapterTableSlot);
+    }
+    /// <summary>
+    /// Removes the object's adapter, if it has one.
+    /// </summary>
+    internal static void ptb(object obj)
+    {
+        psx().Remove(new WeakReference(obj));
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsMainModuleReady()
@@ -1093,5 +1114,39 @@ internal partial class Module1
     {
         qei((OpaqueRecord8G*)a);
         return a;
+    }
+    // The module globals: the slots of the adapter table and of the user-event map.
+    internal unsafe static OpaqueRecord8L* adapterTableSlot;
+    internal unsafe static OpaqueRecord8K* userEventSlot;
+    /// <summary>
+    /// The load step, which the host's first call into the module triggers. It makes the module
+    /// globals and runs the start-up steps; then an unload is pending, the registration is counted
+    /// and the module is ready. A failed step is reported with the message that it registered.
+    /// </summary>
+    [System.Security.SecurityCritical()]
+    unsafe static Module1()
+    {
+        adapterTableSlot = StoreAdapterTable((OpaqueRecord8L*)@new(8ul), new Dictionary<WeakReference, NETObjectAdapter>(new WeakReferenceTargetComparer()));
+        userEventSlot = AllocEventDataMapHandle((OpaqueRecord8K*)@new(8ul), new System.Collections.Concurrent.ConcurrentDictionary<long, NETUserEventData>());
+        g.LanguageSupport languageSupport = new g.LanguageSupport();
+        InitializeLanguageSupport(&languageSupport);
+        GCHandle message = GCHandle.FromIntPtr(new IntPtr(*((long*)&languageSupport)));
+        try
+        {
+            ThrowDefaultAppDomainLoadError(&languageSupport);
+            RegisterUnloadEvents(&languageSupport);
+            nap = 1;
+            Interlocked.Increment(ref nav);
+            mhn = true;
+        }
+        catch (Exception e)
+        {
+            HandleUnloadFailure(&languageSupport, e);
+            ThrowModuleLoadError((string)message.Target, e);
+        }
+        finally
+        {
+            message.Free();
+        }
     }
 }

@@ -172,6 +172,21 @@ internal partial class Module1
         }
     }
 
+    /// <summary>
+    /// Writes the exception's message into the caller's UTF-16 buffer, cut to errBuffLen - 1 chars
+    /// and null-terminated. A buffer of no length gets nothing.
+    /// </summary>
+    internal static unsafe void npa(System.Exception e, char* errMsg, uint errBuffLen)
+    {
+        if (errBuffLen == 0u)
+            return;
+        string message = e.Message;
+        int length = (int)System.Math.Min((uint)message.Length, errBuffLen - 1u);
+        for (int i = 0; i < length; i++)
+            errMsg[i] = message[i];
+        errMsg[length] = '\0';
+    }
+
     internal static unsafe void DestroyUndefinedConversionKey(component_MATLAB.component_NET.catalog_NetConversion.key_UndefinedConversion* message)
     {
         qhi((resource_core.BaseMsgID*)message);
@@ -463,6 +478,22 @@ internal partial class Module1
     internal static unsafe void ReleaseValueObjectProperty(dotnetcli.NETValueObjectProperty* property)
     {
         nwd((dotnetcli.NETPropInfo*)property);
+    }
+
+    /// <summary>
+    /// Frees the handle of the PropertyInfo that the property record holds first.
+    /// </summary>
+    internal static unsafe void nwd(dotnetcli.NETPropInfo* property)
+    {
+        FreePropertyInfoHandle((OpaqueRecord8F*)property);
+    }
+
+    /// <summary>
+    /// The .NET object that the host interface stands for: its type object's target.
+    /// </summary>
+    internal static unsafe object pgi(mcos.COSInterface* cosi)
+    {
+        return GetTypeObjectTarget(cosi->typeObject);
     }
 
     internal static unsafe mcos.COSValue* CreateValueObjectHandle(dotnetcli.NETValueObjectProperty* property, mcos.COSValue* cv, mcos.COSInterface* node)
@@ -798,11 +829,102 @@ internal partial class Module1
         }
     }
 
+    // The steps of PopulateClassInfo. Each records on the host class description, by host name, the
+    // public members of one kind.
+
+    /// <summary>
+    /// The superclasses: the base type and the interfaces.
+    /// </summary>
+    internal static unsafe void oca(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        if (t.BaseType != null)
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Superclass, ToMatlabTypeName(t.BaseType.FullName));
+        foreach (System.Type type in t.GetInterfaces())
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Superclass, ToMatlabTypeName(type.FullName));
+    }
+
+    /// <summary>
+    /// The constructors, each under the name of its class.
+    /// </summary>
+    internal static unsafe void occ(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        foreach (System.Reflection.ConstructorInfo constructor in t.GetConstructors())
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Constructor, ToMatlabTypeName(t.FullName));
+    }
+
+    /// <summary>
+    /// The methods. Property and event accessors have special names and are left out; operators,
+    /// special too, stay.
+    /// </summary>
+    internal static unsafe void ocg(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        foreach (System.Reflection.MethodInfo method in GetAllMethods(t))
+        {
+            if (!method.IsSpecialName || method.Name.StartsWith("op_"))
+                mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, method.Name);
+        }
+    }
+
+    /// <summary>
+    /// For an array whose element type is in the conversion map, the conversion to that host class:
+    /// a method named after it, such as double.
+    /// </summary>
+    internal static unsafe void oby(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        if (t.IsArray && dotnetcli.NETConversionMaps.Instance.IsPrimitiveType(t.GetElementType()))
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, dotnetcli.NETConversionMaps.Instance.GetClassName(t.GetElementType()));
+    }
+
+    internal static unsafe void obw(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        foreach (string name in System.Enum.GetNames(t))
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Enumeration, name);
+    }
+
+    internal static unsafe void ocm(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls)
+    {
+        foreach (string name in new string[] { "bitand", "bitor", "bitxor", "bitnot" })
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, name);
+    }
+
+    /// <summary>
+    /// The numeric conversions: double, and the host class of the enum's underlying type.
+    /// </summary>
+    internal static unsafe void ocn(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, "double");
+        mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, dotnetcli.NETConversionMaps.Instance.GetClassName(System.Enum.GetUnderlyingType(t)));
+    }
+
+    internal static unsafe void oco(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls)
+    {
+        foreach (string name in new string[] { "eq", "ne", "lt", "le", "gt", "ge" })
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, name);
+    }
+
+    internal static unsafe void oce(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        foreach (System.Reflection.PropertyInfo property in GetAllProperties(t))
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Property, property.Name);
+    }
+
+    internal static unsafe void ock(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        foreach (System.Reflection.FieldInfo field in t.GetFields())
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Field, field.Name);
+    }
+
+    internal static unsafe void oci(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    {
+        foreach (System.Reflection.EventInfo eventInfo in GetAllEvents(t))
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Event, eventInfo.Name);
+    }
+
     internal static unsafe void InitializeTypeObjectWithInterface(dotnetcli.NETTypeObject* typeObject, object obj, mcos.COSInterface* cosi)
     {
         // The handle is written first, so the type object is usable even when adapter creation
         // below fails.
-        nva(typeObject, obj);
+        AllocateTypeObjectHandle(typeObject, obj);
         // With a null object or a null interface, only the handle is set and no adapter is
         // attempted.
         if (obj == null || cosi == null)
