@@ -77,6 +77,15 @@ internal partial class Module1
     }
 
     /// <summary>
+    /// Deletes the block that the pointer at block holds and zeroes that pointer.
+    /// </summary>
+    internal static unsafe void FreeBlock(void** block)
+    {
+        delete(*block);
+        *block = null;
+    }
+
+    /// <summary>
     /// A copy of the null-terminated text in a block from @new; null stays null.
     /// </summary>
     internal static unsafe sbyte* _strdup(sbyte* text)

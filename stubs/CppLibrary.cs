@@ -199,14 +199,12 @@ internal partial class Module1
 {
     internal static unsafe void DestroyBadCast(NativeLayouts.bad_cast* error)
     {
-        delete(error->message);
-        error->message = null;
+        FreeBlock((void**)&error->message);
     }
 
     internal static unsafe void DestroyOutOfRange(NativeLayouts.out_of_range* error)
     {
-        delete(error->message);
-        error->message = null;
+        FreeBlock((void**)&error->message);
     }
 
     internal static unsafe sbyte* reo(fl.except.IException* error)
@@ -302,12 +300,6 @@ internal partial class Module1
     {
         if (--count->useCount == 0)
             FreeBlock(&count->block);
-    }
-
-    internal static unsafe void FreeBlock(void** block)
-    {
-        delete(*block);
-        *block = null;
     }
 
     internal static unsafe void qgh(boost.VariantStorage* storage)

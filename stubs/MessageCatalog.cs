@@ -135,8 +135,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyBaseMsgId(resource_core.BaseMsgID* id)
     {
-        delete(id->key);
-        id->key = null;
+        FreeBlock((void**)&id->key);
     }
 
     internal static unsafe void ntz(resource_core.BaseMsgID* target, resource_core.BaseMsgID* source)

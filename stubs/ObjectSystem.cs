@@ -102,13 +102,11 @@ internal partial class Module1
 
     internal static unsafe void DestroyNameId(mcos.COSNameID* nameId)
     {
-        delete(nameId->name);
-        nameId->name = null;
+        FreeBlock((void**)&nameId->name);
     }
 
     internal static unsafe void DestroyTypeConversion(mcos.COSTypeConversion* conversion)
     {
-        delete(conversion->name);
-        conversion->name = null;
+        FreeBlock((void**)&conversion->name);
     }
 }
