@@ -202,6 +202,9 @@ namespace dotnetcli
             Expression call = Expression.Call(typeof(NETDelegateFactory).GetMethod("callFunctionHandle", BindingFlags.Static | BindingFlags.NonPublic),
                 Expression.Constant((IntPtr)fh),
                 Expression.NewArrayInit(typeof(object), Array.ConvertAll(parameters, p => (Expression)Expression.Convert(p, typeof(object)))));
+            // The host answers in double: a primitive return type takes the answer converted to it.
+            if (NETConversionMaps.Instance.IsPrimitiveType(invoke.ReturnType))
+                call = Expression.Call(typeof(Convert).GetMethod("ChangeType", new[] { typeof(object), typeof(Type) }), call, Expression.Constant(invoke.ReturnType));
             Expression body = invoke.ReturnType == typeof(void) ? call : Expression.Convert(call, invoke.ReturnType);
             return Expression.Lambda(type, body, parameters).Compile();
         }

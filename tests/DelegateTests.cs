@@ -10,6 +10,7 @@ public unsafe class DelegateTests
             (double)dotnetcli.NETMxArrayUtilities.convertMxArrayToNetObject(args[0]) + (double)dotnetcli.NETMxArrayUtilities.convertMxArrayToNetObject(args[1])));
         Func<double, double, double> sum = (Func<double, double, double>)Module1.CreateDelegate(typeof(Func<double, double, double>), add);
         Assert.Equal(5.0, sum(2, 3));
+        Assert.Equal(4, ((Func<double, double, int>)Module1.CreateDelegate(typeof(Func<double, double, int>), add))(1.5, 2.5));
     }
 
     [Fact]

@@ -87,9 +87,18 @@ public unsafe class TransportTests
         mxArray_tag* doubles = Module1.ToDouble(ToHost(new[] { 1, -2, 3 }));
         Assert.Equal(mxClassID.mxDOUBLE_CLASS, doubles->classId);
         Assert.Equal(new[] { 1.0, -2.0, 3.0 }, FromHost((long)doubles));
-        mxArray_tag* logicals = Module1.ToLogical(ToHost(new[,] { { 0.0 }, { 1.0 } }));
+        mxArray_tag* logicals = Module1.ToLogical(ToHost(new[,] { { 0.0, 2, 0 }, { 1, 0, 5 } }));
         Assert.Equal(mxClassID.mxLOGICAL_CLASS, logicals->classId);
-        Assert.Equal(2, logicals->rows);
-        Assert.Equal(new[] { false, true }, FromHost((long)logicals));
+        Assert.Equal(new[,] { { false, true, false }, { true, false, true } }, FromHost((long)logicals));
+        Assert.Equal(true, FromHost((long)Module1.ToLogical(ToHost(-1.0))));
+        Assert.Equal(new[] { 65.0, 66.0 }, FromHost((long)Module1.ToDouble(ToHost(new[] { 'A', 'B' }))));
+        Assert.Equal(new[] { 3, -3, 0, int.MaxValue }, FromHost((long)Module1.ToInt32(ToHost(new[] { 2.5, -2.5, double.NaN, 3e9 }))));
+        Assert.Equal(new sbyte[] { 127, -128 }, FromHost((long)Module1.ToInt8(ToHost(new[] { 200.0, -200 }))));
+        Assert.Equal(new byte[] { 0, 255 }, FromHost((long)Module1.ToUInt8(ToHost(new short[] { -3, 300 }))));
+        Assert.Equal(new[,] { { 3, -1, 3 }, { 0, 7, 100 } }, FromHost((long)Module1.ToInt32(ToHost(new[,] { { 3, -1.25, 2.75 }, { 0, 7, 100 } }))));
+        Assert.Equal(1000000000000L, FromHost((long)Module1.ToInt64(ToHost(1e12))));
+        Assert.Equal(9007199254740993L, FromHost((long)Module1.ToInt64(ToHost(9007199254740993L))));
+        Assert.Equal(9007199254740993UL, FromHost((long)Module1.ToUInt64(ToHost(9007199254740993L))));
+        Assert.Throws<ArgumentException>(() => Module1.ToDouble(ToHost(new[] { new[] { 1 } })));
     }
 }
