@@ -133,15 +133,20 @@ internal partial class Module1
                 // STEP-4: Remove that many characters
                 do
                 {
-                    // Each pass removes one arity marker. With a following '+' the whole "`N+"
-                    // goes and a dot takes its place, so "Outer`1+Inner" becomes "Outer.Inner" and
-                    // later "Outer*Inner". Otherwise only "`N" up to the '[' is removed. The loop
-                    // repeats until no backtick is left.
-                    local_ClosingGenericMangleLoc = local_ReturnName.IndexOf('+', local_MangleLoc);
+                    // Each pass removes one arity marker. With a '+' before the '[' of the
+                    // arguments the whole "`N+" goes and a dot takes its place, so "Outer`1+Inner"
+                    // becomes "Outer.Inner" and later "Outer*Inner". Otherwise only "`N" up to the
+                    // '[', or to the end of a name without one, is removed. The loop repeats until
+                    // no backtick is left.
+                    int local_ArgumentsLoc = local_ReturnName.IndexOf('[', local_MangleLoc);
+                    if (local_ArgumentsLoc == -1)
+                    {
+                        local_ArgumentsLoc = local_ReturnName.Length;
+                    }
+                    local_ClosingGenericMangleLoc = local_ReturnName.IndexOf('+', local_MangleLoc, (local_ArgumentsLoc - local_MangleLoc));
                     if (local_ClosingGenericMangleLoc == -1)
                     {
-                        local_ClosingGenericMangleLoc = local_ReturnName.IndexOf('[', local_MangleLoc);
-                        local_ReturnName = local_ReturnName.Remove(local_MangleLoc, (local_ClosingGenericMangleLoc - local_MangleLoc));
+                        local_ReturnName = local_ReturnName.Remove(local_MangleLoc, (local_ArgumentsLoc - local_MangleLoc));
                     }
                     else
                     {
@@ -193,7 +198,7 @@ internal partial class Module1
     internal static bool IsMatlabClassAdaptor(Type t)
     {
         // Prefix match, so nested namespaces under this one also count.
-        return t.Namespace.StartsWith("MATLABClassAdaptors");
+        return t.Namespace != null && t.Namespace.StartsWith("MATLABClassAdaptors");
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsComObject(object obj)

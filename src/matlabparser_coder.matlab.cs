@@ -838,9 +838,9 @@ internal partial class Module1
     internal static unsafe void oca(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         if (t.BaseType != null)
-            mcos.COSClass.AddMember(cls, mcos.MemberKind.Superclass, ToMatlabTypeName(t.BaseType.FullName));
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Superclass, ToMatlabTypeName(t.BaseType.ToString()));
         foreach (System.Type type in t.GetInterfaces())
-            mcos.COSClass.AddMember(cls, mcos.MemberKind.Superclass, ToMatlabTypeName(type.FullName));
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Superclass, ToMatlabTypeName(type.ToString()));
     }
 
     /// <summary>
@@ -849,7 +849,7 @@ internal partial class Module1
     internal static unsafe void occ(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         foreach (System.Reflection.ConstructorInfo constructor in t.GetConstructors())
-            mcos.COSClass.AddMember(cls, mcos.MemberKind.Constructor, ToMatlabTypeName(t.FullName));
+            mcos.COSClass.AddMember(cls, mcos.MemberKind.Constructor, ToMatlabTypeName(t.ToString()));
     }
 
     /// <summary>

@@ -39,6 +39,9 @@ public unsafe class ClassInfoTests
         Assert.Equal(new[] { "Count" }, members[mcos.MemberKind.Field]);
         Assert.Equal(new[] { "Changed" }, members[mcos.MemberKind.Event]);
         Assert.Empty(members[mcos.MemberKind.Enumeration]);
+        Dictionary<mcos.MemberKind, List<string>> generic = Describe(typeof(List<int>));
+        Assert.Contains("IList<System*Int32>", generic[mcos.MemberKind.Superclass]);
+        Assert.All(generic[mcos.MemberKind.Constructor], name => Assert.Equal("List<System*Int32>", name));
     }
 
     [Fact]

@@ -65,6 +65,10 @@ public unsafe class TypeTests
     {
         Assert.Equal("Outer*Inner<System*Int32>", Module1.ToMatlabTypeName("NS.Outer`1+Inner[System.Int32]"));
         Assert.Equal("System*String", Module1.ToMatlabTypeName("System.String"));
+        Assert.Equal("List<NS*Shell+Plain>", Module1.ToMatlabTypeName("System.Collections.Generic.List`1[NS.Shell+Plain]"));
+        Assert.Equal("List", Module1.ToMatlabTypeName("System.Collections.Generic.List`1"));
+        Assert.Null(Module1.ToMatlabTypeName(null));
+        Assert.False(Module1.IsMatlabClassAdaptor(typeof(TypeTests)));
     }
 
     [Fact]
