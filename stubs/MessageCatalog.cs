@@ -138,9 +138,15 @@ internal partial class Module1
         FreeBlock((void**)&id->key);
     }
 
+    /// <summary>
+    /// An assignment: the target gets a copy of the source's key, then the key it held is freed (copy
+    /// first, so assigning a record to itself stays safe).
+    /// </summary>
     internal static unsafe void ntz(resource_core.BaseMsgID* target, resource_core.BaseMsgID* source)
     {
+        sbyte* old = target->key;
         CopyBaseMsgId(target, source);
+        delete(old);
     }
 
     internal static unsafe void qhi(resource_core.BaseMsgID* id)

@@ -27,6 +27,12 @@ public unsafe class NativeRecordTests
         Assert.True(target.Base.key == null);
         Assert.Equal(blocks - 1, Module1.blocksInUse);
         Assert.Equal("empty", new string(source.Base.key));
+        target.Base.key = Text("NET:old-key");
+        blocks = Module1.blocksInUse;
+        Module1.AssignEmptyObject(&target, &source);
+        Assert.Equal(blocks, Module1.blocksInUse);
+        Module1.AssignEmptyObject(&target, &target);
+        Assert.Equal("empty", new string(target.Base.key));
     }
 
     [Fact]
