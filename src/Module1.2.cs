@@ -942,7 +942,7 @@ internal partial class Module1
     {
         int reasonSet;
         reasonSet = (__native_dllmain_reason == uint.MaxValue) ? 0 : 1;
-        return reasonSet != 0;
+        return reasonSet == 0;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDllProcessAttach()
@@ -1125,23 +1125,26 @@ internal partial class Module1
     internal unsafe static OpaqueRecord8K* userEventSlot;
     /// <summary>
     /// The load step, which the host's first call into the module triggers. It makes the module
-    /// globals and runs the start-up steps; then an unload is pending, the registration is counted
-    /// and the module is ready. A failed step is reported with the message that it registered.
+    /// globals, registers their teardown on the per-appdomain exit list, counts the registration and
+    /// runs the start-up steps; then an unload is pending and the module is ready. A failed step is
+    /// reported with the message that it registered, after its unload has brought the count back.
     /// </summary>
     [System.Security.SecurityCritical()]
     unsafe static Module1()
     {
         adapterTableSlot = StoreAdapterTable((OpaqueRecord8L*)@new(8ul), new Dictionary<WeakReference, NETObjectAdapter>(new WeakReferenceTargetComparer()));
         userEventSlot = AllocEventDataMapHandle((OpaqueRecord8K*)@new(8ul), new System.Collections.Concurrent.ConcurrentDictionary<long, NETUserEventData>());
+        _atexit_m_appdomain(() => { FreeAdapterTable(adapterTableSlot); delete(adapterTableSlot); adapterTableSlot = null; });
+        _atexit_m_appdomain(() => { FreeEventDataMapHandle(userEventSlot); delete(userEventSlot); userEventSlot = null; });
         g.LanguageSupport languageSupport = new g.LanguageSupport();
         InitializeLanguageSupport(&languageSupport);
         GCHandle message = GCHandle.FromIntPtr(new IntPtr(*((long*)&languageSupport)));
         try
         {
+            Interlocked.Increment(ref nav);
             ThrowDefaultAppDomainLoadError(&languageSupport);
             RegisterUnloadEvents(&languageSupport);
             nap = 1;
-            Interlocked.Increment(ref nav);
             mhn = true;
         }
         catch (Exception e)

@@ -1,8 +1,9 @@
 // Stand-in for the C runtime and the module start-up support that a mixed-mode module gets from its
 // compiler: native new/delete, the C locale's character classes, the start-up and unload flags, and
-// the start-up steps that the load step calls. No loader calls in here, so nothing sets
-// __native_dllmain_reason.
+// the start-up steps that the load step calls, and the per-appdomain exit list that tears its globals
+// down. No loader calls in here, so nothing sets __native_dllmain_reason.
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace g
@@ -158,12 +159,25 @@ internal partial class Module1
         nat = true;
     }
 
-    // The module registers no exit work, so both exit callbacks have nothing to run.
+    // The per-appdomain exit list: the teardowns of the module's globals, which the load step registers.
+    private static readonly Stack<Action> appDomainExitList = new Stack<Action>();
+
+    internal static void _atexit_m_appdomain(Action function)
+    {
+        appDomainExitList.Push(function);
+    }
+
+    // The module registers no process-wide exit work, so this callback has nothing to run.
     internal static void _exit_callback()
     {
     }
 
+    /// <summary>
+    /// Runs the per-appdomain exit list once, last registered first.
+    /// </summary>
     internal static void _app_exit_callback()
     {
+        while (appDomainExitList.Count > 0)
+            appDomainExitList.Pop()();
     }
 }
