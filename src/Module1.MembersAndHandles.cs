@@ -14,12 +14,12 @@ internal partial class Module1
 
     internal static unsafe void DestroyDataMarshalError(MATLAB.NET.DATA_MARSHAL_ERR* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyUnknownError(MATLAB.NET.UnknownError* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe boost.posix_time.time_duration* AssignTimeDuration(boost.posix_time.time_duration* target, boost.posix_time.time_duration* rhs)
@@ -189,17 +189,17 @@ internal partial class Module1
 
     internal static unsafe void DestroyUndefinedConversionKey(component_MATLAB.component_NET.catalog_NetConversion.key_UndefinedConversion* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyNonRectJaggedArrayKey(component_MATLAB.component_NET.catalog_NetConversion.key_NonRectJaggedArray* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyClrException(MATLAB.NET.CLRException* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     /// <summary>
@@ -212,37 +212,37 @@ internal partial class Module1
 
     internal static unsafe void DestroyMethodInvokeKey(component_MATLAB.component_NET.catalog_CLRException.key_MethodInvoke* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyEmptyObject(MATLAB.NET.EMPTYOBJECT* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyCellConverterMethod(dotnetcli.NETCellConverterMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyInvalidParameterName(MATLAB.NET.InvalidParameterName* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyInvalidValueType(MATLAB.NET.InvalidValueType* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyInvalidParameterValue(MATLAB.NET.InvalidParameterValue* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyIncorrectArgCount(MATLAB.NET.IncorrectArgCount* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     /// <summary>
@@ -452,27 +452,27 @@ internal partial class Module1
 
     internal static unsafe void DestroyPropertyGetKey(component_MATLAB.component_NET.catalog_CLRException.key_PropertyGet* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyPropertySetKey(component_MATLAB.component_NET.catalog_CLRException.key_PropertySet* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyFieldGetKey(component_MATLAB.component_NET.catalog_CLRException.key_FieldGet* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyFieldSetKey(component_MATLAB.component_NET.catalog_CLRException.key_FieldSet* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyCloneObjectKey(component_MATLAB.component_NET.catalog_CLRException.key_CloneObject* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void ReleaseValueObjectProperty(dotnetcli.NETValueObjectProperty* property)
@@ -695,27 +695,27 @@ internal partial class Module1
 
     internal static unsafe void DestroyBitwiseBinaryOps(dotnetcli.NETBitwiseBinaryOps* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyBitwiseOrMethod(dotnetcli.NETBitwiseOrMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyBitwiseAndMethod(dotnetcli.NETBitwiseAndMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyBitwiseXorMethod(dotnetcli.NETBitwiseXorMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyBitwiseNotMethod(dotnetcli.NETBitwiseNotMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe bool CanCompareRelationalEq(dotnetcli.NETRelationalEqOps* method)
@@ -726,82 +726,82 @@ internal partial class Module1
 
     internal static unsafe void DestroyRelationalEqOps(dotnetcli.NETRelationalEqOps* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyEqMethod(dotnetcli.NETEqMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyNeMethod(dotnetcli.NETNeMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyRelationalIneqOps(dotnetcli.NETRelationalIneqOps* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyLtMethod(dotnetcli.NETLtMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyLeMethod(dotnetcli.NETLeMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyGtMethod(dotnetcli.NETGtMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyGeMethod(dotnetcli.NETGeMethod* method)
     {
-        qlf((dotnetcli.NETAssemblyMethodInfo*)method);
+        DestroyAssemblyMethodInfo((dotnetcli.NETAssemblyMethodInfo*)method);
     }
 
     internal static unsafe void DestroyAddEnumerationsKey(component_MATLAB.component_NET.catalog_CLRException.key_AddEnumerations* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyAddSuperClassesKey(component_MATLAB.component_NET.catalog_CLRException.key_AddSuperClasses* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyAddConstructorsKey(component_MATLAB.component_NET.catalog_CLRException.key_AddConstructors* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyAddPropertiesKey(component_MATLAB.component_NET.catalog_CLRException.key_AddProperties* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyAddFieldsKey(component_MATLAB.component_NET.catalog_CLRException.key_AddFields* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyAddMethodsKey(component_MATLAB.component_NET.catalog_CLRException.key_AddMethods* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyAddEventsKey(component_MATLAB.component_NET.catalog_CLRException.key_AddEvents* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void DestroyAddArrayConversionsKey(component_MATLAB.component_NET.catalog_CLRException.key_AddArrayConversions* message)
     {
-        qhi((resource_core.BaseMsgID*)message);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)message);
     }
 
     internal static unsafe void PopulateClassInfo(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)

@@ -64,12 +64,12 @@ internal partial class Module1
         return true;
     }
     /// <summary>
-    /// Each Throw helper passes its message record to qhi as its base message type. Only the record
-    /// type differs between them.
+    /// Each Throw helper passes its message record to DestroyBaseMsgId as its base message type. Only
+    /// the record type differs between them.
     /// </summary>
     internal unsafe static void ThrowNetExceptionMessage(NETExceptionMessage* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     /// <summary>
     /// A null pointer gives a null object instead of dereferencing it.
@@ -183,7 +183,7 @@ internal partial class Module1
     }
     internal unsafe static void ThrowTypeLoadError(TYPELOAD_ERR* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDelegateType(Type t)
@@ -245,11 +245,11 @@ internal partial class Module1
     }
     internal unsafe static void ThrowNoNamespace(NONAMESPACE* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowNamespaceError(NAMESPACE_ERR* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ReleaseCosPointer(atz* a)
     {
@@ -312,35 +312,35 @@ internal partial class Module1
     }
     internal unsafe static void ThrowUnsupportedDotNetInterfaceImpl(UnsupportedDotNetInterfaceImpl* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowUnsupportedNonHandleInterfaceImplClass(UnsupportedNonHandleInterfaceImplClass* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowUnsupportedCOMInterfaceImpl(UnsupportedCOMInterfaceImpl* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowUnsupportedInterfaceIndexers(UnsupportedInterfaceIndexers* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowUnsupportedInterfaceProperties(UnsupportedInterfaceProperties* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowUnsupportedInterfaceEvents(UnsupportedInterfaceEvents* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowUnsupportedGenericInterfaceImpl(UnsupportedGenericInterfaceImpl* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowUnsupportedGenericInterfaceMethods(UnsupportedGenericInterfaceMethods* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void* GetCustomMetaClassData(NETInterfaceCustomMetaClass* a, COSInterface* cosi)
     {
@@ -409,35 +409,35 @@ internal partial class Module1
     }
     internal unsafe static void ThrowInvokeGenericMethodError(component_MATLAB.component_NET.catalog_CLRException.key_InvokeGenericMethod* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowNoGenericMethod(NoGenericMethod* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowNoMatchingGenericMethod(NoMatchingGenericMethod* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowNonStaticGenericMethodError(component_MATLAB.component_NET.catalog_InvokeGenericMethod.key_NonStatic* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowStaticGenericMethodError(component_MATLAB.component_NET.catalog_InvokeGenericMethod.key_Static* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowInvalidObject(INVALIDOBJECT* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowStaticGenericInvocation(invokeStaticGenericMethod* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowInvalidClassName(InvalidClassName* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ReleaseMethodSignatureMap(MethodSignatureMap* a)
     {
@@ -458,11 +458,11 @@ internal partial class Module1
     }
     internal unsafe static void ThrowNullableTypeConversionError(component_MATLAB.component_NET.catalog_NetConversion.key_NullableTypeConversion* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowNullableConversionError(component_MATLAB.component_NET.catalog_NetConversion.key_NullableConversion* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     [System.Security.SecuritySafeCritical()]
     internal unsafe static Type GetTypeFromHandle(OpaqueRecord8H* a)
@@ -644,19 +644,19 @@ internal partial class Module1
     }
     internal unsafe static void ThrowTypeError(component_MATLAB.component_NET.catalog_CLRException.key_TypeError* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowAssemblyLoadError(component_MATLAB.component_NET.catalog_AddAssembly.key_LoadError* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowAddAssemblyError(component_MATLAB.component_NET.catalog_CLRException.key_AddAssembly* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ThrowAssemblyNameConflict(component_MATLAB.component_NET.catalog_AddAssembly.key_nameConflict* a)
     {
-        qhi((resource_core.BaseMsgID*)a);
+        DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
     internal unsafe static void ClearAwbState(awb* a)
     {

@@ -148,9 +148,4 @@ internal partial class Module1
         CopyBaseMsgId(target, source);
         delete(old);
     }
-
-    internal static unsafe void qhi(resource_core.BaseMsgID* id)
-    {
-        DestroyBaseMsgId(id);
-    }
 }
