@@ -295,37 +295,37 @@ internal partial class Module1
     {
         // Returns target after the copy, so the assignment can be chained like a native assignment
         // operator.
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe MATLAB.NET.EMPTYOBJECT* AssignEmptyObject(MATLAB.NET.EMPTYOBJECT* target, MATLAB.NET.EMPTYOBJECT* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe MATLAB.NET.InvalidParameterName* AssignInvalidParameterName(MATLAB.NET.InvalidParameterName* target, MATLAB.NET.InvalidParameterName* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe MATLAB.NET.InvalidValueType* AssignInvalidValueType(MATLAB.NET.InvalidValueType* target, MATLAB.NET.InvalidValueType* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe MATLAB.NET.InvalidParameterValue* AssignInvalidParameterValue(MATLAB.NET.InvalidParameterValue* target, MATLAB.NET.InvalidParameterValue* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe MATLAB.NET.IncorrectArgCount* AssignIncorrectArgCount(MATLAB.NET.IncorrectArgCount* target, MATLAB.NET.IncorrectArgCount* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
@@ -630,31 +630,31 @@ internal partial class Module1
 
     internal static unsafe component_MATLAB.component_NET.catalog_CLRException.key_PropertyGet* AssignPropertyGetKey(component_MATLAB.component_NET.catalog_CLRException.key_PropertyGet* target, component_MATLAB.component_NET.catalog_CLRException.key_PropertyGet* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe component_MATLAB.component_NET.catalog_CLRException.key_PropertySet* AssignPropertySetKey(component_MATLAB.component_NET.catalog_CLRException.key_PropertySet* target, component_MATLAB.component_NET.catalog_CLRException.key_PropertySet* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe component_MATLAB.component_NET.catalog_CLRException.key_FieldGet* AssignFieldGetKey(component_MATLAB.component_NET.catalog_CLRException.key_FieldGet* target, component_MATLAB.component_NET.catalog_CLRException.key_FieldGet* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe component_MATLAB.component_NET.catalog_CLRException.key_FieldSet* AssignFieldSetKey(component_MATLAB.component_NET.catalog_CLRException.key_FieldSet* target, component_MATLAB.component_NET.catalog_CLRException.key_FieldSet* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 
     internal static unsafe component_MATLAB.component_NET.catalog_CLRException.key_CloneObject* AssignCloneObjectKey(component_MATLAB.component_NET.catalog_CLRException.key_CloneObject* target, component_MATLAB.component_NET.catalog_CLRException.key_CloneObject* source)
     {
-        ntz((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
+        AssignBaseMsgId((resource_core.BaseMsgID*)target, (resource_core.BaseMsgID*)source);
         return target;
     }
 

@@ -356,55 +356,55 @@ internal partial class Module1
     [SpecialName]
     internal unsafe static UnsupportedDotNetInterfaceImpl* AssignUnsupportedDotNetInterfaceImpl(UnsupportedDotNetInterfaceImpl* a, UnsupportedDotNetInterfaceImpl* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static UnsupportedNonHandleInterfaceImplClass* AssignUnsupportedNonHandleInterfaceImplClass(UnsupportedNonHandleInterfaceImplClass* a, UnsupportedNonHandleInterfaceImplClass* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static UnsupportedCOMInterfaceImpl* AssignUnsupportedCOMInterfaceImpl(UnsupportedCOMInterfaceImpl* a, UnsupportedCOMInterfaceImpl* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static UnsupportedInterfaceIndexers* AssignUnsupportedInterfaceIndexers(UnsupportedInterfaceIndexers* a, UnsupportedInterfaceIndexers* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static UnsupportedInterfaceProperties* AssignUnsupportedInterfaceProperties(UnsupportedInterfaceProperties* a, UnsupportedInterfaceProperties* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static UnsupportedInterfaceEvents* AssignUnsupportedInterfaceEvents(UnsupportedInterfaceEvents* a, UnsupportedInterfaceEvents* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static UnsupportedGenericInterfaceImpl* AssignUnsupportedGenericInterfaceImpl(UnsupportedGenericInterfaceImpl* a, UnsupportedGenericInterfaceImpl* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static UnsupportedGenericInterfaceMethods* AssignUnsupportedGenericInterfaceMethods(UnsupportedGenericInterfaceMethods* a, UnsupportedGenericInterfaceMethods* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static CLRException* AssignClrException(CLRException* a, CLRException* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     internal unsafe static void ThrowInvokeGenericMethodError(component_MATLAB.component_NET.catalog_CLRException.key_InvokeGenericMethod* a)
@@ -478,13 +478,13 @@ internal partial class Module1
     [SpecialName]
     internal unsafe static component_MATLAB.component_NET.catalog_NetConversion.key_NullableTypeConversion* AssignNullableTypeConversion(component_MATLAB.component_NET.catalog_NetConversion.key_NullableTypeConversion* a, component_MATLAB.component_NET.catalog_NetConversion.key_NullableTypeConversion* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     [SpecialName]
     internal unsafe static component_MATLAB.component_NET.catalog_NetConversion.key_NullableConversion* AssignNullableConversion(component_MATLAB.component_NET.catalog_NetConversion.key_NullableConversion* a, component_MATLAB.component_NET.catalog_NetConversion.key_NullableConversion* A_0)
     {
-        ntz((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
+        AssignBaseMsgId((resource_core.BaseMsgID*)a, (resource_core.BaseMsgID*)A_0);
         return a;
     }
     /// <summary>

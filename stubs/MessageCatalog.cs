@@ -142,7 +142,7 @@ internal partial class Module1
     /// An assignment: the target gets a copy of the source's key, then the key it held is freed (copy
     /// first, so assigning a record to itself stays safe).
     /// </summary>
-    internal static unsafe void ntz(resource_core.BaseMsgID* target, resource_core.BaseMsgID* source)
+    internal static unsafe void AssignBaseMsgId(resource_core.BaseMsgID* target, resource_core.BaseMsgID* source)
     {
         sbyte* old = target->key;
         CopyBaseMsgId(target, source);
