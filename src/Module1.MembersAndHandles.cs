@@ -117,7 +117,7 @@ internal partial class Module1
         {
             // Every failure, whether a bad url, a remoting error or a failed conversion, returns
             // 0. Callers must treat 0 as "no array", because a real address is never 0.
-            npa(e, errMsg, errBuffLen);
+            WriteErrorMessage(e, errMsg, errBuffLen);
             return 0L;
         }
     }
@@ -132,7 +132,7 @@ internal partial class Module1
         }
         catch (System.Exception e)
         {
-            npa(e, errMsg, errBuffLen);
+            WriteErrorMessage(e, errMsg, errBuffLen);
             return 0L;
         }
     }
@@ -151,7 +151,7 @@ internal partial class Module1
         }
         catch (System.Exception e)
         {
-            npa(e, errMsg, errBuffLen);
+            WriteErrorMessage(e, errMsg, errBuffLen);
             return -1;
         }
     }
@@ -167,7 +167,7 @@ internal partial class Module1
         }
         catch (System.Exception e)
         {
-            npa(e, errMsg, errBuffLen);
+            WriteErrorMessage(e, errMsg, errBuffLen);
             return -1;
         }
     }
@@ -176,7 +176,7 @@ internal partial class Module1
     /// Writes the exception's message into the caller's UTF-16 buffer, cut to errBuffLen - 1 chars
     /// and null-terminated. A buffer of no length gets nothing.
     /// </summary>
-    internal static unsafe void npa(System.Exception e, char* errMsg, uint errBuffLen)
+    internal static unsafe void WriteErrorMessage(System.Exception e, char* errMsg, uint errBuffLen)
     {
         if (errBuffLen == 0u)
             return;
@@ -477,13 +477,13 @@ internal partial class Module1
 
     internal static unsafe void ReleaseValueObjectProperty(dotnetcli.NETValueObjectProperty* property)
     {
-        nwd((dotnetcli.NETPropInfo*)property);
+        DestroyPropInfo((dotnetcli.NETPropInfo*)property);
     }
 
     /// <summary>
     /// Frees the handle of the PropertyInfo that the property record holds first.
     /// </summary>
-    internal static unsafe void nwd(dotnetcli.NETPropInfo* property)
+    internal static unsafe void DestroyPropInfo(dotnetcli.NETPropInfo* property)
     {
         FreePropertyInfoHandle((OpaqueRecord8F*)property);
     }
@@ -491,14 +491,14 @@ internal partial class Module1
     /// <summary>
     /// The .NET object that the host interface stands for: its type object's target.
     /// </summary>
-    internal static unsafe object pgi(mcos.COSInterface* cosi)
+    internal static unsafe object GetInterfaceObject(mcos.COSInterface* cosi)
     {
         return GetTypeObjectTarget(cosi->typeObject);
     }
 
     internal static unsafe mcos.COSValue* CreateValueObjectHandle(dotnetcli.NETValueObjectProperty* property, mcos.COSValue* cv, mcos.COSInterface* node)
     {
-        object obj = pgi(node);
+        object obj = GetInterfaceObject(node);
         // 16 bytes are allocated, but only the first 8 are written here, with the GCHandle.
         dotnetcli.NETTypeObject* ptr1 = (dotnetcli.NETTypeObject*)@new(16UL);
         dotnetcli.NETTypeObject* ptr2 = null;
@@ -807,25 +807,25 @@ internal partial class Module1
     internal static unsafe void PopulateClassInfo(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         // These four steps run for every type, enum or not, in this fixed order.
-        oca(classInfo, cls, t);
-        occ(classInfo, cls, t);
-        ocg(classInfo, cls, t);
-        oby(classInfo, cls, t);
+        AddSuperclasses(classInfo, cls, t);
+        AddConstructors(classInfo, cls, t);
+        AddMethods(classInfo, cls, t);
+        AddArrayConversions(classInfo, cls, t);
         if (t.IsEnum)
         {
-            obw(classInfo, cls, t);
+            AddEnumerations(classInfo, cls, t);
             // The extra step runs only for enums marked with [Flags]. Plain enums skip it but
             // still get the two steps after it.
             if (System.Attribute.IsDefined((System.Reflection.MemberInfo)t, typeof(System.FlagsAttribute)))
-                ocm(classInfo, cls);
-            ocn(classInfo, cls, t);
-            oco(classInfo, cls);
+                AddBitwiseMethods(classInfo, cls);
+            AddNumericConversions(classInfo, cls, t);
+            AddRelationalMethods(classInfo, cls);
         }
         else
         {
-            oce(classInfo, cls, t);
-            ock(classInfo, cls, t);
-            oci(classInfo, cls, t);
+            AddProperties(classInfo, cls, t);
+            AddFields(classInfo, cls, t);
+            AddEvents(classInfo, cls, t);
         }
     }
 
@@ -835,7 +835,7 @@ internal partial class Module1
     /// <summary>
     /// The superclasses: the base type and the interfaces.
     /// </summary>
-    internal static unsafe void oca(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddSuperclasses(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         if (t.BaseType != null)
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Superclass, ToMatlabTypeName(t.BaseType.ToString()));
@@ -846,7 +846,7 @@ internal partial class Module1
     /// <summary>
     /// The constructors, each under the name of its class.
     /// </summary>
-    internal static unsafe void occ(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddConstructors(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         foreach (System.Reflection.ConstructorInfo constructor in t.GetConstructors())
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Constructor, ToMatlabTypeName(t.ToString()));
@@ -856,7 +856,7 @@ internal partial class Module1
     /// The methods. Property and event accessors have special names and are left out; operators,
     /// special too, stay.
     /// </summary>
-    internal static unsafe void ocg(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddMethods(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         foreach (System.Reflection.MethodInfo method in GetAllMethods(t))
         {
@@ -869,19 +869,19 @@ internal partial class Module1
     /// For an array whose element type is in the conversion map, the conversion to that host class:
     /// a method named after it, such as double.
     /// </summary>
-    internal static unsafe void oby(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddArrayConversions(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         if (t.IsArray && dotnetcli.NETConversionMaps.Instance.IsPrimitiveType(t.GetElementType()))
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, dotnetcli.NETConversionMaps.Instance.GetClassName(t.GetElementType()));
     }
 
-    internal static unsafe void obw(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddEnumerations(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         foreach (string name in System.Enum.GetNames(t))
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Enumeration, name);
     }
 
-    internal static unsafe void ocm(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls)
+    internal static unsafe void AddBitwiseMethods(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls)
     {
         foreach (string name in new string[] { "bitand", "bitor", "bitxor", "bitnot" })
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, name);
@@ -890,31 +890,31 @@ internal partial class Module1
     /// <summary>
     /// The numeric conversions: double, and the host class of the enum's underlying type.
     /// </summary>
-    internal static unsafe void ocn(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddNumericConversions(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, "double");
         mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, dotnetcli.NETConversionMaps.Instance.GetClassName(System.Enum.GetUnderlyingType(t)));
     }
 
-    internal static unsafe void oco(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls)
+    internal static unsafe void AddRelationalMethods(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls)
     {
         foreach (string name in new string[] { "eq", "ne", "lt", "le", "gt", "ge" })
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Method, name);
     }
 
-    internal static unsafe void oce(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddProperties(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         foreach (System.Reflection.PropertyInfo property in GetAllProperties(t))
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Property, property.Name);
     }
 
-    internal static unsafe void ock(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddFields(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         foreach (System.Reflection.FieldInfo field in t.GetFields())
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Field, field.Name);
     }
 
-    internal static unsafe void oci(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
+    internal static unsafe void AddEvents(dotnetcli.NETClassInfo* classInfo, mcos.COSClass* cls, System.Type t)
     {
         foreach (System.Reflection.EventInfo eventInfo in GetAllEvents(t))
             mcos.COSClass.AddMember(cls, mcos.MemberKind.Event, eventInfo.Name);

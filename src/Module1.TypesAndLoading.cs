@@ -28,12 +28,12 @@ internal partial class Module1
     }
     internal unsafe static void ProcessConstructor(NETInterfaceImplPrivateCtor* a)
     {
-        ofs((NETConstructor*)a);
+        DestroyConstructor((NETConstructor*)a);
     }
     /// <summary>
     /// Frees the handle of the ConstructorInfo that the constructor record holds first.
     /// </summary>
-    internal unsafe static void ofs(NETConstructor* a)
+    internal unsafe static void DestroyConstructor(NETConstructor* a)
     {
         FreeConstructorHandle((OpaqueRecord8B*)a);
     }
@@ -489,7 +489,8 @@ internal partial class Module1
     }
     /// <summary>
     /// Builds a fresh WeakReference as the lookup key, so a match depends on the comparer of the
-    /// table returned by psx(). A null object yields null without touching the table.
+    /// table returned by GetModuleAdapterTable(). A null object yields null without touching the
+    /// table.
     /// </summary>
     internal static NETObjectAdapter FindObjectAdapter(object obj)
     {
@@ -498,7 +499,7 @@ internal partial class Module1
         if (obj != null)
         {
             // The table is fetched on every call rather than cached here.
-            Dictionary<WeakReference, NETObjectAdapter> map = psx();
+            Dictionary<WeakReference, NETObjectAdapter> map = GetModuleAdapterTable();
             weakRef = new WeakReference(obj);
             map.TryGetValue(weakRef, out adapter);
         }
@@ -512,7 +513,7 @@ internal partial class Module1
             adapter = new NETObjectAdapter(cosi);
             // Dictionary.Add throws if an equal key is already present. This line is reached only
             // after the lookup has missed.
-            psx().Add(new WeakReference(obj), adapter);
+            GetModuleAdapterTable().Add(new WeakReference(obj), adapter);
         }
         return adapter;
     }
@@ -523,7 +524,7 @@ internal partial class Module1
     {
         if (objData != null)
         {
-            ptb(GetObjectFromTypeObject(objData));
+            RemoveObjectAdapter(GetObjectFromTypeObject(objData));
         }
     }
     /// <summary>
@@ -578,16 +579,16 @@ internal partial class Module1
     /// <summary>
     /// The module's adapter table, from the slot that the load step made.
     /// </summary>
-    internal unsafe static Dictionary<WeakReference, NETObjectAdapter> psx()
+    internal unsafe static Dictionary<WeakReference, NETObjectAdapter> GetModuleAdapterTable()
     {
         return GetAdapterTable(adapterTableSlot);
     }
     /// <summary>
     /// Removes the object's adapter, if it has one.
     /// </summary>
-    internal static void ptb(object obj)
+    internal static void RemoveObjectAdapter(object obj)
     {
-        psx().Remove(new WeakReference(obj));
+        GetModuleAdapterTable().Remove(new WeakReference(obj));
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsMainModuleReady()
