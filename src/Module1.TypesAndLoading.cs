@@ -593,7 +593,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsMainModuleReady()
     {
-        return mhn;
+        return mainModuleReady;
     }
     internal unsafe static exception_ptr* SetExceptionFromXl(exception_ptr* a, xl* ptr)
     {
@@ -999,48 +999,48 @@ internal partial class Module1
     {
         // True while either startup path has begun but is not yet marked done. The second path
         // also requires the native startup state to still be uninitialized.
-        return ((qdh() && !nar) || (qdi() && !nau && __enative_startup_state.__uninitialized == __native_startup_state));
+        return ((HasNative() && !initializedNative) || (HasPerProcess() && !initializedPerProcess && __enative_startup_state.__uninitialized == __native_startup_state));
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNativeTerminated()
     {
-        return nat;
+        return nativeTerminated;
     }
     internal static void ResetPendingUnload()
     {
-        nap = 0;
+        unloadPending = 0;
     }
     internal static void ResetUnloadCount()
     {
-        nan = 0;
+        unloadCount = 0;
     }
     internal static void ClearUnloadFlag()
     {
-        nae = false;
+        unloadFlag = false;
     }
     internal static void ResetPrimaryProgress()
     {
-        nac = g.Progress.State.Uninitialized;
+        primaryProgress = g.Progress.State.Uninitialized;
     }
     internal static void ResetSecondaryProgress()
     {
-        nak = g.Progress.State.Uninitialized;
+        secondaryProgress = g.Progress.State.Uninitialized;
     }
     internal static void ResetTertiaryProgress()
     {
-        nas = g.Progress.State.Uninitialized;
+        tertiaryProgress = g.Progress.State.Uninitialized;
     }
     internal static void ResetQuaternaryProgress()
     {
-        nah = g.Progress.State.Uninitialized;
+        quaternaryProgress = g.Progress.State.Uninitialized;
     }
     [System.Security.SecurityCritical()]
     internal unsafe static void ThrowDefaultAppDomainLoadError(g.LanguageSupport* a)
     {
-        // The message is registered before qdl runs, so a failure in that step reports the default
-        // appdomain message.
-        qek((OpaqueRecord8G*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        qdl();
+        // The message is registered before InitializeDefaultDomain runs, so a failure in that step
+        // reports the default appdomain message.
+        SetMessage((OpaqueRecord8G*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        InitializeDefaultDomain();
     }
     [SecurityCritical()]
     [DebuggerStepThrough()]
@@ -1048,7 +1048,7 @@ internal partial class Module1
     {
         // The message is registered before the handler is added, so a failure during registration
         // reports this text.
-        qek((OpaqueRecord8G*)a, "The C++ module failed to load during registration for the unload events.\n");
+        SetMessage((OpaqueRecord8G*)a, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUninitializer(new EventHandler(OnUnloadEvent));
     }
     [SecurityCritical()]
@@ -1060,16 +1060,16 @@ internal partial class Module1
     internal unsafe static int ExitCleanupCallback(void* cookie)
     {
         // Resets the flags after native exit so that a later startup sees an uninitialized state.
-        // _cexit and the state reset happen only when nbd was set.
+        // _cexit and the state reset happen only when nativeStartedByDefaultDomain was set.
         _exit_callback();
-        nar = false;
-        if (nbd)
+        initializedNative = false;
+        if (nativeStartedByDefaultDomain)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            nbd = false;
+            nativeStartedByDefaultDomain = false;
         }
-        nau = false;
+        initializedPerProcess = false;
         return 0;
     }
     [System.Security.SecurityCritical()]
@@ -1077,18 +1077,18 @@ internal partial class Module1
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     internal static void OnUnloadEvent(object source, EventArgs arguments)
     {
-        // The Interlocked.Exchange on nan lets only the first unload event do the work, even if
-        // several arrive, and only while nap is nonzero. ResetUnloadCount rearms it.
-        if (nap != 0 && 0 == Interlocked.Exchange(ref nan, 1))
+        // The Interlocked.Exchange on unloadCount lets only the first unload event do the work, even
+        // if several arrive, and only while unloadPending is nonzero. ResetUnloadCount rearms it.
+        if (unloadPending != 0 && 0 == Interlocked.Exchange(ref unloadCount, 1))
         {
             bool isLastUnload;
-            // nav counts live registrations. Only the caller that brings it to zero runs the final
-            // qec step, and the app exit callback runs before it.
-            isLastUnload = (Interlocked.Decrement(ref nav) == 0);
+            // registrationCount counts live registrations. Only the caller that brings it to zero runs
+            // the final UninitializeDefaultDomain step, and the app exit callback runs before it.
+            isLastUnload = (Interlocked.Decrement(ref registrationCount) == 0);
             CallAppExitCallback();
             if (isLastUnload)
             {
-                qec();
+                UninitializeDefaultDomain();
             }
         }
     }
@@ -1103,11 +1103,11 @@ internal partial class Module1
         try
         {
             bool isLastUnload;
-            isLastUnload = (Interlocked.Decrement(ref nav) == 0);
+            isLastUnload = (Interlocked.Decrement(ref registrationCount) == 0);
             CallAppExitCallback();
             if (isLastUnload)
             {
-                qec();
+                UninitializeDefaultDomain();
             }
         }
         catch (Exception ex)
@@ -1118,7 +1118,7 @@ internal partial class Module1
     [System.Security.SecurityCritical()]
     internal unsafe static g.LanguageSupport* InitializeLanguageSupport(g.LanguageSupport* a)
     {
-        qei((OpaqueRecord8G*)a);
+        InitializeMessage((OpaqueRecord8G*)a);
         return a;
     }
     // The module globals: the slots of the adapter table and of the user-event map.
@@ -1142,11 +1142,11 @@ internal partial class Module1
         GCHandle message = GCHandle.FromIntPtr(new IntPtr(*((long*)&languageSupport)));
         try
         {
-            Interlocked.Increment(ref nav);
+            Interlocked.Increment(ref registrationCount);
             ThrowDefaultAppDomainLoadError(&languageSupport);
             RegisterUnloadEvents(&languageSupport);
-            nap = 1;
-            mhn = true;
+            unloadPending = 1;
+            mainModuleReady = true;
         }
         catch (Exception e)
         {

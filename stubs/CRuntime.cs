@@ -53,9 +53,10 @@ internal enum __enative_startup_state { __uninitialized, __initialized }
 
 internal partial class Module1
 {
-    internal static bool nar, nau, nbd, nat, nae, mhn;
-    internal static int nap, nan, nav;
-    internal static g.Progress.State nac, nak, nas, nah;
+    internal static bool initializedNative, initializedPerProcess, nativeStartedByDefaultDomain, nativeTerminated;
+    internal static bool unloadFlag, mainModuleReady;
+    internal static int unloadPending, unloadCount, registrationCount;
+    internal static g.Progress.State primaryProgress, secondaryProgress, tertiaryProgress, quaternaryProgress;
     internal static uint __native_dllmain_reason = uint.MaxValue;
     internal static __enative_startup_state __native_startup_state;
 
@@ -111,12 +112,12 @@ internal partial class Module1
         return (c > ' ' && c < 127 && !char.IsLetterOrDigit((char)c)) ? 1 : 0;
     }
 
-    internal static bool qdh()
+    internal static bool HasNative()
     {
         return true;
     }
 
-    internal static bool qdi()
+    internal static bool HasPerProcess()
     {
         return true;
     }
@@ -124,12 +125,12 @@ internal partial class Module1
     /// <summary>
     /// Makes the record's message slot, a handle with no text yet.
     /// </summary>
-    internal static unsafe void qei(OpaqueRecord8G* slot)
+    internal static unsafe void InitializeMessage(OpaqueRecord8G* slot)
     {
         *(long*)slot = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
     }
 
-    internal static unsafe void qek(OpaqueRecord8G* slot, string message)
+    internal static unsafe void SetMessage(OpaqueRecord8G* slot, string message)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Target = message;
@@ -138,25 +139,25 @@ internal partial class Module1
     /// <summary>
     /// The default domain's start-up: native and per-process start-up are done.
     /// </summary>
-    internal static void qdl()
+    internal static void InitializeDefaultDomain()
     {
-        nar = true;
-        nau = true;
-        nbd = true;
+        initializedNative = true;
+        initializedPerProcess = true;
+        nativeStartedByDefaultDomain = true;
         __native_startup_state = __enative_startup_state.__initialized;
     }
 
     /// <summary>
     /// The default domain's final step.
     /// </summary>
-    internal static unsafe void qec()
+    internal static unsafe void UninitializeDefaultDomain()
     {
         ExitCleanupCallback(null);
     }
 
     internal static void _cexit()
     {
-        nat = true;
+        nativeTerminated = true;
     }
 
     // The per-appdomain exit list: the teardowns of the module's globals, which the load step registers.

@@ -35,30 +35,30 @@ public unsafe class LifecycleTests
         Module1.OnUnloadEvent(null, EventArgs.Empty);
         Assert.Equal(__enative_startup_state.__uninitialized, Module1.__native_startup_state);
         Assert.True(Module1.IsNativeTerminated());
-        Assert.Equal(0, Module1.nav);
+        Assert.Equal(0, Module1.registrationCount);
         Assert.True(Module1.adapterTableSlot == null && Module1.userEventSlot == null);
         Assert.Equal(0, Module1.blocksInUse);
         Module1.OnUnloadEvent(null, EventArgs.Empty);
-        Assert.Equal(0, Module1.nav);
+        Assert.Equal(0, Module1.registrationCount);
         Module1.ResetUnloadCount();
         Module1.OnUnloadEvent(null, EventArgs.Empty);
-        Assert.Equal(-1, Module1.nav);
+        Assert.Equal(-1, Module1.registrationCount);
         Module1.ResetUnloadCount();
         Module1.ResetPendingUnload();
         Module1.OnUnloadEvent(null, EventArgs.Empty);
-        Assert.Equal(-1, Module1.nav);
+        Assert.Equal(-1, Module1.registrationCount);
 
         // A load whose unload-event registration fails unloads again and reports that step.
-        Module1.nav = 0;
-        Module1.nat = false;
+        Module1.registrationCount = 0;
+        Module1.nativeTerminated = false;
         typeof(g.ModuleUninitializer).GetField("_ModuleUninitializer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         Exception failure = Assert.Throws<TargetInvocationException>(() => typeof(Module1).TypeInitializer.Invoke(null, null)).InnerException;
         Assert.IsType<g.ModuleLoadException>(failure);
         Assert.Equal("The C++ module failed to load during registration for the unload events.\n", failure.Message);
         Assert.IsType<NullReferenceException>(failure.InnerException);
-        Assert.Equal(0, Module1.nav);
-        Assert.False(Module1.nar || Module1.nau);
-        Assert.True(Module1.nat);
+        Assert.Equal(0, Module1.registrationCount);
+        Assert.False(Module1.initializedNative || Module1.initializedPerProcess);
+        Assert.True(Module1.nativeTerminated);
         Assert.Equal(0, Module1.blocksInUse);
     }
 
