@@ -4,12 +4,12 @@ internal partial class Module1
 {
     internal static unsafe void ReleaseSharedHandle(boost.detail.SharedCountRef* sharedCount)
     {
-        qfs((boost.detail.sp_counted_base*)sharedCount);
+        ReleaseSharedCount((boost.detail.sp_counted_base*)sharedCount);
     }
 
     internal static unsafe void DestroyCopyInto(boost.detail.variant.copy_into* visitor)
     {
-        qgh((boost.VariantStorage*)visitor);
+        DestroyVariantStorage((boost.VariantStorage*)visitor);
     }
 
     internal static unsafe void DestroyDataMarshalError(MATLAB.NET.DATA_MARSHAL_ERR* message)
@@ -24,51 +24,51 @@ internal partial class Module1
 
     internal static unsafe boost.posix_time.time_duration* AssignTimeDuration(boost.posix_time.time_duration* target, boost.posix_time.time_duration* rhs)
     {
-        otw((boost.date_time.xw*)target, (boost.date_time.xw*)rhs);
+        CopyDuration((boost.date_time.xw*)target, (boost.date_time.xw*)rhs);
         // Returns target after the copy, in the style of an assignment operator.
         return target;
     }
 
     internal static unsafe boost.detail.variant.destroyer* ResetVariantDestroyer(boost.detail.variant.destroyer* visitor)
     {
-        qhm((boost.VariantStorage*)visitor);
+        InitVariantStorage((boost.VariantStorage*)visitor);
         // Returns the same visitor pointer that was passed in.
         return visitor;
     }
 
     internal static unsafe void ReleaseVariantDestroyer(boost.detail.variant.destroyer* visitor)
     {
-        qgh((boost.VariantStorage*)visitor);
+        DestroyVariantStorage((boost.VariantStorage*)visitor);
     }
 
     internal static unsafe void ReleaseAssignStorage(boost.detail.variant.assign_storage* visitor)
     {
-        qgh((boost.VariantStorage*)visitor);
+        DestroyVariantStorage((boost.VariantStorage*)visitor);
     }
 
     internal static unsafe void ReleaseAssigner(boost.ManagedBuffer.assigner* visitor)
     {
-        qgh((boost.VariantStorage*)visitor);
+        DestroyVariantStorage((boost.VariantStorage*)visitor);
     }
 
     internal static unsafe void DestroyVariantHolder(boost.detail.variant.VariantHolder* holder)
     {
-        qie((boost.VariantCore*)holder);
+        DestroyVariantCore((boost.VariantCore*)holder);
     }
 
     internal static unsafe void ReleaseSharedCountBase(boost.detail.SharedCountBase* sharedCount)
     {
-        qfs((boost.detail.sp_counted_base*)sharedCount);
+        ReleaseSharedCount((boost.detail.sp_counted_base*)sharedCount);
     }
 
     internal static unsafe void ReleaseSharedCountLink(boost.detail.SharedCountLink* sharedCount)
     {
-        qfs((boost.detail.sp_counted_base*)sharedCount);
+        ReleaseSharedCount((boost.detail.sp_counted_base*)sharedCount);
     }
 
     internal static unsafe void* DeleteManagedBuffer(boost.ManagedBuffer* buffer, uint flags)
     {
-        qif(buffer);
+        DestroyManagedBuffer(buffer);
         // Bit 0 of flags set means the block's memory is released too. When it is clear, only the
         // contents are torn down and the caller still owns the storage. The same pointer is
         // returned either way.
@@ -79,7 +79,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteGuardBuffer(NativeLayouts.GuardBuffer* buffer, uint flags)
     {
-        qfx(buffer);
+        DestroyGuardBuffer(buffer);
         if ((flags & 1u) != 0u)
             delete(buffer);
         return buffer;
@@ -87,7 +87,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteConvBuffer(NativeLayouts.ConvBuffer* buffer, uint flags)
     {
-        qfw(buffer);
+        DestroyConvBuffer(buffer);
         if ((flags & 1u) != 0u)
             delete(buffer);
         return buffer;
@@ -100,7 +100,7 @@ internal partial class Module1
     internal static unsafe long ConvertObjectToMxArrayHandle(object data)
     {
         mxArray_tag* array = dotnetcli.NETMxArrayUtilities.convertNetObjectToMxArray(data);
-        qjg(array, mxVariableScope.Local);
+        SetScope(array, mxVariableScope.Local);
         return new System.IntPtr(array).ToInt64();
     }
 
@@ -288,7 +288,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyVariantValue(boost.detail.variant.VariantValue* value)
     {
-        qie((boost.VariantCore*)value);
+        DestroyVariantCore((boost.VariantCore*)value);
     }
 
     internal static unsafe component_MATLAB.component_NET.catalog_CLRException.key_MethodInvoke* AssignMethodInvokeKey(component_MATLAB.component_NET.catalog_CLRException.key_MethodInvoke* target, component_MATLAB.component_NET.catalog_CLRException.key_MethodInvoke* source)
@@ -331,7 +331,7 @@ internal partial class Module1
 
     internal static unsafe void* DeleteProtectedMxArray(Mprotected_mxArray* array, uint flags)
     {
-        qjo(array);
+        DestroyProtectedArray(array);
         if ((flags & 1u) != 0u)
             delete(array);
         return array;
@@ -359,7 +359,7 @@ internal partial class Module1
     internal static unsafe mcos.COSValue* ClearPropertyValue(dotnetcli.NETPropInfo* property, mcos.COSValue* cv)
     {
         // The property argument is not used. Only cv is passed on, and the same cv is returned.
-        qkx(cv);
+        ClearCosValue(cv);
         return cv;
     }
 
@@ -523,7 +523,7 @@ internal partial class Module1
                 delete(ptr1);
         }
         // ptr2 is null when the allocation failed, and it is passed on as null in that case.
-        qkx(cv, ptr2);
+        InitCosValue(cv, ptr2);
         return cv;
     }
 

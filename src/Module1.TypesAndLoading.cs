@@ -253,7 +253,7 @@ internal partial class Module1
     }
     internal unsafe static void ReleaseCosPointer(atz* a)
     {
-        qkf((COSInterfacePtr*)a);
+        ReleaseInterfacePtr((COSInterfacePtr*)a);
     }
     /// <summary>
     /// Walks nested single-rank arrays and adds one to *numDims per level, so the caller must set
@@ -441,7 +441,7 @@ internal partial class Module1
     }
     internal unsafe static void ReleaseMethodSignatureMap(MethodSignatureMap* a)
     {
-        rch((NativeLayouts.bly*)a);
+        DestroyMap((NativeLayouts.bly*)a);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNullableType(Type type)
@@ -597,7 +597,7 @@ internal partial class Module1
     }
     internal unsafe static exception_ptr* SetExceptionFromXl(exception_ptr* a, xl* ptr)
     {
-        rdf((xl*)a, ptr);
+        CopyExceptionPtr((xl*)a, ptr);
         return a;
     }
     /// <summary>
@@ -606,7 +606,7 @@ internal partial class Module1
     [SpecialName]
     internal unsafe static exception_ptr* AssignExceptionPtr(exception_ptr* a, exception_ptr* A_0)
     {
-        rdf((xl*)a, (xl*)A_0);
+        CopyExceptionPtr((xl*)a, (xl*)A_0);
         return a;
     }
     internal static Dictionary<string, object> GetAssemblyNamespaces(Assembly a)
@@ -698,35 +698,35 @@ internal partial class Module1
     }
     internal unsafe static void RestoreCvRange(mb b, mb e, cv* t)
     {
-        rdz(t, b, e);
+        AssignCharRange(t, b, e);
     }
     internal unsafe static aaj* AttachExceptionInfo(aaj* x, wx* v)
     {
-        return rej(x, v);
+        return AddErrorInfo(x, v);
     }
     internal unsafe static aaj* AttachExceptionInfo(aaj* x, wy* v)
     {
-        return rej(x, v);
+        return AddErrorInfo(x, v);
     }
     internal unsafe static aaj* AttachExceptionInfo(aaj* x, wz* v)
     {
-        return rej(x, v);
+        return AddErrorInfo(x, v);
     }
     internal unsafe static aak* AttachCloneInfo(aak* x, wx* v)
     {
-        return rek(x, v);
+        return AddErrorInfo(x, v);
     }
     internal unsafe static aak* AttachCloneInfo(aak* x, wy* v)
     {
-        return rek(x, v);
+        return AddErrorInfo(x, v);
     }
     internal unsafe static aak* AttachCloneInfo(aak* x, wz* v)
     {
-        return rek(x, v);
+        return AddErrorInfo(x, v);
     }
     internal unsafe static sbyte* GetWhatMessage(bof* a)
     {
-        return reo((IException*)a);
+        return GetMessageText((IException*)a);
     }
     /// <summary>
     /// Copies *a into a freshly allocated 192-byte native block through the type's copy routine.
@@ -745,7 +745,7 @@ internal partial class Module1
         {
             if (null != local_p)
             {
-                local_return_ = pzv(local_p, a);
+                local_return_ = CopyExceptionRecord(local_p, a);
             }
             else
             {
@@ -764,7 +764,7 @@ internal partial class Module1
     }
     internal unsafe static sbyte* GetWhatMessage(ExceptRecordSixtyOne* a)
     {
-        return reo((IException*)a);
+        return GetMessageText((IException*)a);
     }
     /// <summary>
     /// Same allocate, copy and release-on-throw pattern as the other CloneException overloads, for
@@ -781,7 +781,7 @@ internal partial class Module1
         {
             if (null != local_p)
             {
-                local_return_ = qac(local_p, a);
+                local_return_ = CopyExceptionRecord(local_p, a);
             }
             else
             {
@@ -800,7 +800,7 @@ internal partial class Module1
     }
     internal unsafe static sbyte* GetWhatMessage(ExceptRecordSixtyThree* a)
     {
-        return reo((IException*)a);
+        return GetMessageText((IException*)a);
     }
     /// <summary>
     /// Same allocate, copy and release-on-throw pattern, for this record type.
@@ -816,7 +816,7 @@ internal partial class Module1
         {
             if (null != local_p)
             {
-                local_return_ = qaj(local_p, a);
+                local_return_ = CopyExceptionRecord(local_p, a);
             }
             else
             {
@@ -835,7 +835,7 @@ internal partial class Module1
     }
     internal unsafe static sbyte* GetWhatMessage(ExceptRecordFiftyEight* a)
     {
-        return reo((IException*)a);
+        return GetMessageText((IException*)a);
     }
     /// <summary>
     /// Same allocate, copy and release-on-throw pattern, for this record type.
@@ -851,7 +851,7 @@ internal partial class Module1
         {
             if (null != local_p)
             {
-                local_return_ = qaq(local_p, a);
+                local_return_ = CopyExceptionRecord(local_p, a);
             }
             else
             {
@@ -870,7 +870,7 @@ internal partial class Module1
     }
     internal unsafe static sbyte* GetWhatMessage(ExceptRecordSixty* a)
     {
-        return reo((IException*)a);
+        return GetMessageText((IException*)a);
     }
     /// <summary>
     /// Same allocate, copy and release-on-throw pattern, for this record type.
@@ -886,7 +886,7 @@ internal partial class Module1
         {
             if (null != local_p)
             {
-                local_return_ = qax(local_p, a);
+                local_return_ = CopyExceptionRecord(local_p, a);
             }
             else
             {
@@ -905,7 +905,7 @@ internal partial class Module1
     }
     internal unsafe static sbyte* GetWhatMessage(ExceptRecordFiftyNine* a)
     {
-        return reo((IException*)a);
+        return GetMessageText((IException*)a);
     }
     /// <summary>
     /// Same allocate, copy and release-on-throw pattern, for this record type.
@@ -921,7 +921,7 @@ internal partial class Module1
         {
             if (null != local_p)
             {
-                local_return_ = qbe(local_p, a);
+                local_return_ = CopyExceptionRecord(local_p, a);
             }
             else
             {

@@ -207,7 +207,7 @@ internal partial class Module1
         FreeBlock((void**)&error->message);
     }
 
-    internal static unsafe sbyte* reo(fl.except.IException* error)
+    internal static unsafe sbyte* GetMessageText(fl.except.IException* error)
     {
         return error->message;
     }
@@ -222,73 +222,73 @@ internal partial class Module1
         return target;
     }
 
-    internal static unsafe bof* pzv(bof* target, bof* source)
+    internal static unsafe bof* CopyExceptionRecord(bof* target, bof* source)
     {
         return (bof*)CopyExceptionRecord((fl.except.IException*)target, (fl.except.IException*)source);
     }
 
-    internal static unsafe ExceptRecordSixtyOne* qac(ExceptRecordSixtyOne* target, ExceptRecordSixtyOne* source)
+    internal static unsafe ExceptRecordSixtyOne* CopyExceptionRecord(ExceptRecordSixtyOne* target, ExceptRecordSixtyOne* source)
     {
         return (ExceptRecordSixtyOne*)CopyExceptionRecord((fl.except.IException*)target, (fl.except.IException*)source);
     }
 
-    internal static unsafe ExceptRecordSixtyThree* qaj(ExceptRecordSixtyThree* target, ExceptRecordSixtyThree* source)
+    internal static unsafe ExceptRecordSixtyThree* CopyExceptionRecord(ExceptRecordSixtyThree* target, ExceptRecordSixtyThree* source)
     {
         return (ExceptRecordSixtyThree*)CopyExceptionRecord((fl.except.IException*)target, (fl.except.IException*)source);
     }
 
-    internal static unsafe ExceptRecordFiftyEight* qaq(ExceptRecordFiftyEight* target, ExceptRecordFiftyEight* source)
+    internal static unsafe ExceptRecordFiftyEight* CopyExceptionRecord(ExceptRecordFiftyEight* target, ExceptRecordFiftyEight* source)
     {
         return (ExceptRecordFiftyEight*)CopyExceptionRecord((fl.except.IException*)target, (fl.except.IException*)source);
     }
 
-    internal static unsafe ExceptRecordSixty* qax(ExceptRecordSixty* target, ExceptRecordSixty* source)
+    internal static unsafe ExceptRecordSixty* CopyExceptionRecord(ExceptRecordSixty* target, ExceptRecordSixty* source)
     {
         return (ExceptRecordSixty*)CopyExceptionRecord((fl.except.IException*)target, (fl.except.IException*)source);
     }
 
-    internal static unsafe ExceptRecordFiftyNine* qbe(ExceptRecordFiftyNine* target, ExceptRecordFiftyNine* source)
+    internal static unsafe ExceptRecordFiftyNine* CopyExceptionRecord(ExceptRecordFiftyNine* target, ExceptRecordFiftyNine* source)
     {
         return (ExceptRecordFiftyNine*)CopyExceptionRecord((fl.except.IException*)target, (fl.except.IException*)source);
     }
 
-    internal static unsafe aaj* rej(aaj* x, wx* v)
+    internal static unsafe aaj* AddErrorInfo(aaj* x, wx* v)
     {
         x->x = *v;
         return x;
     }
 
-    internal static unsafe aaj* rej(aaj* x, wy* v)
+    internal static unsafe aaj* AddErrorInfo(aaj* x, wy* v)
     {
         x->y = *v;
         return x;
     }
 
-    internal static unsafe aaj* rej(aaj* x, wz* v)
+    internal static unsafe aaj* AddErrorInfo(aaj* x, wz* v)
     {
         x->z = *v;
         return x;
     }
 
-    internal static unsafe aak* rek(aak* x, wx* v)
+    internal static unsafe aak* AddErrorInfo(aak* x, wx* v)
     {
         x->x = *v;
         return x;
     }
 
-    internal static unsafe aak* rek(aak* x, wy* v)
+    internal static unsafe aak* AddErrorInfo(aak* x, wy* v)
     {
         x->y = *v;
         return x;
     }
 
-    internal static unsafe aak* rek(aak* x, wz* v)
+    internal static unsafe aak* AddErrorInfo(aak* x, wz* v)
     {
         x->z = *v;
         return x;
     }
 
-    internal static unsafe void rdf(xl* target, xl* source)
+    internal static unsafe void CopyExceptionPtr(xl* target, xl* source)
     {
         *target = *source;
     }
@@ -296,38 +296,38 @@ internal partial class Module1
     /// <summary>
     /// Drops one use, and frees the owned block when none is left.
     /// </summary>
-    internal static unsafe void qfs(boost.detail.sp_counted_base* count)
+    internal static unsafe void ReleaseSharedCount(boost.detail.sp_counted_base* count)
     {
         if (--count->useCount == 0)
             FreeBlock(&count->block);
     }
 
-    internal static unsafe void qgh(boost.VariantStorage* storage)
+    internal static unsafe void DestroyVariantStorage(boost.VariantStorage* storage)
     {
         FreeBlock(&storage->block);
     }
 
-    internal static unsafe void qhm(boost.VariantStorage* storage)
+    internal static unsafe void InitVariantStorage(boost.VariantStorage* storage)
     {
         storage->block = null;
     }
 
-    internal static unsafe void qie(boost.VariantCore* core)
+    internal static unsafe void DestroyVariantCore(boost.VariantCore* core)
     {
         FreeBlock(&core->block);
     }
 
-    internal static unsafe void qif(boost.ManagedBuffer* buffer)
+    internal static unsafe void DestroyManagedBuffer(boost.ManagedBuffer* buffer)
     {
         FreeBlock(&buffer->block);
     }
 
-    internal static unsafe void qfx(NativeLayouts.GuardBuffer* buffer)
+    internal static unsafe void DestroyGuardBuffer(NativeLayouts.GuardBuffer* buffer)
     {
         FreeBlock(&buffer->block);
     }
 
-    internal static unsafe void qfw(NativeLayouts.ConvBuffer* buffer)
+    internal static unsafe void DestroyConvBuffer(NativeLayouts.ConvBuffer* buffer)
     {
         FreeBlock(&buffer->block);
     }
@@ -337,12 +337,12 @@ internal partial class Module1
         FreeBlock(&blob->block);
     }
 
-    internal static unsafe void rch(NativeLayouts.bly* map)
+    internal static unsafe void DestroyMap(NativeLayouts.bly* map)
     {
         FreeBlock(&map->block);
     }
 
-    internal static unsafe void otw(boost.date_time.xw* target, boost.date_time.xw* source)
+    internal static unsafe void CopyDuration(boost.date_time.xw* target, boost.date_time.xw* source)
     {
         target->ticks = source->ticks;
     }
@@ -350,7 +350,7 @@ internal partial class Module1
     /// <summary>
     /// Gives t its own copy of the chars from b up to e, in place of what it held.
     /// </summary>
-    internal static unsafe void rdz(cv* t, mb b, mb e)
+    internal static unsafe void AssignCharRange(cv* t, mb b, mb e)
     {
         long length = e.position - b.position;
         sbyte* text = (sbyte*)@new((ulong)length + 1);

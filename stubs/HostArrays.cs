@@ -111,7 +111,7 @@ internal unsafe struct Mprotected_mxArray
 
 internal partial class Module1
 {
-    internal static unsafe void qjg(mxArray_tag* array, mxVariableScope scope)
+    internal static unsafe void SetScope(mxArray_tag* array, mxVariableScope scope)
     {
         array->scope = scope;
     }
@@ -119,7 +119,7 @@ internal partial class Module1
     /// <summary>
     /// Destroys the array that the wrapper holds and clears it.
     /// </summary>
-    internal static unsafe void qjo(Mprotected_mxArray* array)
+    internal static unsafe void DestroyProtectedArray(Mprotected_mxArray* array)
     {
         if (array->array != null)
             mxArray_tag.Destroy(array->array);

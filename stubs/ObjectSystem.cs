@@ -78,12 +78,7 @@ internal partial class Module1
         cv->pointer = pointer;
     }
 
-    internal static unsafe void qkx(mcos.COSValue* cv, void* pointer)
-    {
-        InitCosValue(cv, pointer);
-    }
-
-    internal static unsafe void qkx(mcos.COSValue* cv)
+    internal static unsafe void ClearCosValue(mcos.COSValue* cv)
     {
         cv->pointer = null;
     }
@@ -91,7 +86,7 @@ internal partial class Module1
     /// <summary>
     /// Releases the interface that the pointer holds: one reference less, and the pointer cleared.
     /// </summary>
-    internal static unsafe void qkf(mcos.COSInterfacePtr* ptr)
+    internal static unsafe void ReleaseInterfacePtr(mcos.COSInterfacePtr* ptr)
     {
         if (ptr->pointer != null)
         {
