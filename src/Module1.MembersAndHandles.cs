@@ -251,7 +251,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe OpaqueRecord8E* AllocateMethodInfoHandle(OpaqueRecord8E* handle, System.Reflection.MethodInfo target)
     {
-        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)target)).ToInt64();
+        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(target)).ToInt64();
         return handle;
     }
 
@@ -582,7 +582,7 @@ internal partial class Module1
 
     internal static unsafe OpaqueRecord8F* AllocatePropertyInfoHandle(OpaqueRecord8F* handle, System.Reflection.PropertyInfo target)
     {
-        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)target)).ToInt64();
+        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(target)).ToInt64();
         return handle;
     }
 
@@ -606,7 +606,7 @@ internal partial class Module1
 
     internal static unsafe OpaqueRecord8D* AllocateFieldInfoHandle(OpaqueRecord8D* handle, System.Reflection.FieldInfo target)
     {
-        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)target)).ToInt64();
+        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(target)).ToInt64();
         return handle;
     }
 
@@ -816,7 +816,7 @@ internal partial class Module1
             AddEnumerations(classInfo, cls, t);
             // The extra step runs only for enums marked with [Flags]. Plain enums skip it but
             // still get the two steps after it.
-            if (System.Attribute.IsDefined((System.Reflection.MemberInfo)t, typeof(System.FlagsAttribute)))
+            if (System.Attribute.IsDefined(t, typeof(System.FlagsAttribute)))
                 AddBitwiseMethods(classInfo, cls);
             AddNumericConversions(classInfo, cls, t);
             AddRelationalMethods(classInfo, cls);
@@ -1045,7 +1045,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe OpaqueRecord8A* AllocateNullObjectHandle(OpaqueRecord8A* handle)
     {
-        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)null)).ToInt64();
+        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null)).ToInt64();
         return handle;
     }
 
@@ -1053,7 +1053,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe OpaqueRecord8C* AllocateNullHandle(OpaqueRecord8C* handle)
     {
-        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)null)).ToInt64();
+        *(long*)handle = ((System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null)).ToInt64();
         return handle;
     }
 }

@@ -39,9 +39,7 @@ internal partial class Module1
     }
     internal unsafe static void CopyObjectToTarget(NETTypeObject* src, NETTypeObject* dst)
     {
-        object a_;
-        a_ = GetObjectHandleTarget((OpaqueRecord8A*)src);
-        AllocateTypeObjectHandle(dst, a_);
+        AllocateTypeObjectHandle(dst, GetObjectHandleTarget((OpaqueRecord8A*)src));
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ClassInfoAlwaysTrue(NETInterfaceImplClassInfo* a)
@@ -188,11 +186,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDelegateType(Type t)
     {
-        byte retVal;
-        retVal = ((t.IsSubclassOf(typeof(MulticastDelegate)) || t.IsSubclassOf(typeof(Delegate)))
-                    ? (byte)1
-                    : (byte)0);
-        return retVal != 0;
+        return t.IsSubclassOf(typeof(MulticastDelegate)) || t.IsSubclassOf(typeof(Delegate));
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsMatlabClassAdaptor(Type t)
@@ -665,30 +659,22 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsWhiteSpaceChar(sbyte c)
     {
-        int result;
-        result = isspace(c);
-        return result != 0;
+        return isspace(c) != 0;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsPunctuationChar(sbyte c)
     {
-        int result;
-        result = ispunct(c);
-        return result != 0;
+        return ispunct(c) != 0;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsWhiteSpaceCharacter(sbyte c)
     {
-        int result;
-        result = isspace(c);
-        return result != 0;
+        return isspace(c) != 0;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsPunctuationCharacter(sbyte c)
     {
-        int result;
-        result = ispunct(c);
-        return result != 0;
+        return ispunct(c) != 0;
     }
     internal unsafe static void ClearCv(cv* A_0)
     {
@@ -757,7 +743,7 @@ internal partial class Module1
         {
             if (!gotMem_return_)
             {
-                delete((void*)local_p);
+                delete(local_p);
             }
         }
         return (clone_base*)local_return_;
@@ -793,7 +779,7 @@ internal partial class Module1
         {
             if (!gotMem_return_)
             {
-                delete((void*)local_p);
+                delete(local_p);
             }
         }
         return (clone_base*)local_return_;
@@ -828,7 +814,7 @@ internal partial class Module1
         {
             if (!gotMem_return_)
             {
-                delete((void*)local_p);
+                delete(local_p);
             }
         }
         return (clone_base*)local_return_;
@@ -863,7 +849,7 @@ internal partial class Module1
         {
             if (!gotMem_return_)
             {
-                delete((void*)local_p);
+                delete(local_p);
             }
         }
         return (clone_base*)local_return_;
@@ -898,7 +884,7 @@ internal partial class Module1
         {
             if (!gotMem_return_)
             {
-                delete((void*)local_p);
+                delete(local_p);
             }
         }
         return (clone_base*)local_return_;
@@ -933,7 +919,7 @@ internal partial class Module1
         {
             if (!gotMem_return_)
             {
-                delete((void*)local_p);
+                delete(local_p);
             }
         }
         return (clone_base*)local_return_;
