@@ -125,10 +125,6 @@ internal partial class Module1
             local_MangleLoc = local_ReturnName.IndexOf('`');
             if (local_MangleLoc != -1)
             {
-                // STEP-1: Find the starting position of the T params
-                // STEP-2.a: Find the nested class delimiter
-                // STEP-2.b: Find the array delimiter if any
-                // STEP-4: Remove that many characters
                 do
                 {
                     // Each pass removes one arity marker. With a '+' before the '[' of the
@@ -154,10 +150,10 @@ internal partial class Module1
                     local_MangleLoc = local_ReturnName.IndexOf('`');
                 } while (local_MangleLoc != -1);
             }
-            // Step-1: Replace [ with < and ] with >
+            // Replace [ with < and ] with >
             local_ReturnName = local_ReturnName.Replace('[', '<');
             local_ReturnName = local_ReturnName.Replace(']', '>');
-            // Step-2: Replace . with * for nested class to conform to MATLAB convention
+            // Replace . with * for nested class to conform to MATLAB convention
             local_ReturnName = local_ReturnName.Replace('.', '*');
         }
         return local_ReturnName;
