@@ -24,7 +24,7 @@ internal partial class Module1
 
     internal static unsafe boost.posix_time.time_duration* AssignTimeDuration(boost.posix_time.time_duration* target, boost.posix_time.time_duration* rhs)
     {
-        CopyDuration((boost.date_time.xw*)target, (boost.date_time.xw*)rhs);
+        CopyDuration((boost.date_time.time_duration*)target, (boost.date_time.time_duration*)rhs);
         // Returns target after the copy, in the style of an assignment operator.
         return target;
     }

@@ -241,7 +241,7 @@ internal partial class Module1
     {
         DestroyBaseMsgId((resource_core.BaseMsgID*)a);
     }
-    internal unsafe static void ReleaseCosPointer(atz* a)
+    internal unsafe static void ReleaseCosPointer(CosPointer* a)
     {
         ReleaseInterfacePtr((COSInterfacePtr*)a);
     }
@@ -431,7 +431,7 @@ internal partial class Module1
     }
     internal unsafe static void ReleaseMethodSignatureMap(MethodSignatureMap* a)
     {
-        DestroyMap((NativeLayouts.bly*)a);
+        DestroyMap((NativeLayouts.MapStorage*)a);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNullableType(Type type)
@@ -682,27 +682,27 @@ internal partial class Module1
     {
         AssignCharRange(t, b, e);
     }
-    internal unsafe static aaj* AttachExceptionInfo(aaj* x, wx* v)
+    internal unsafe static ExceptionInfo* AttachExceptionInfo(ExceptionInfo* x, wx* v)
     {
         return AddErrorInfo(x, v);
     }
-    internal unsafe static aaj* AttachExceptionInfo(aaj* x, wy* v)
+    internal unsafe static ExceptionInfo* AttachExceptionInfo(ExceptionInfo* x, wy* v)
     {
         return AddErrorInfo(x, v);
     }
-    internal unsafe static aaj* AttachExceptionInfo(aaj* x, wz* v)
+    internal unsafe static ExceptionInfo* AttachExceptionInfo(ExceptionInfo* x, wz* v)
     {
         return AddErrorInfo(x, v);
     }
-    internal unsafe static aak* AttachCloneInfo(aak* x, wx* v)
+    internal unsafe static CloneInfo* AttachCloneInfo(CloneInfo* x, wx* v)
     {
         return AddErrorInfo(x, v);
     }
-    internal unsafe static aak* AttachCloneInfo(aak* x, wy* v)
+    internal unsafe static CloneInfo* AttachCloneInfo(CloneInfo* x, wy* v)
     {
         return AddErrorInfo(x, v);
     }
-    internal unsafe static aak* AttachCloneInfo(aak* x, wz* v)
+    internal unsafe static CloneInfo* AttachCloneInfo(CloneInfo* x, wz* v)
     {
         return AddErrorInfo(x, v);
     }

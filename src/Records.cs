@@ -16,9 +16,9 @@ internal struct OpaqueRecord8J { internal long handle; }
 internal struct OpaqueRecord8K { internal long handle; }
 internal struct OpaqueRecord8L { internal long handle; }
 
-internal struct atz { internal mcos.COSInterfacePtr Base; }
+internal struct CosPointer { internal mcos.COSInterfacePtr Base; }
 
-internal struct MethodSignatureMap { internal NativeLayouts.bly Base; }
+internal struct MethodSignatureMap { internal NativeLayouts.MapStorage Base; }
 
 namespace dotnetcli
 {

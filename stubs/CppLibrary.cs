@@ -51,7 +51,7 @@ namespace boost.detail.variant
 
 namespace boost.date_time
 {
-    internal struct xw
+    internal struct time_duration
     {
         internal long ticks;
     }
@@ -59,7 +59,7 @@ namespace boost.date_time
 
 namespace boost.posix_time
 {
-    internal struct time_duration { internal date_time.xw Base; }
+    internal struct time_duration { internal date_time.time_duration Base; }
 }
 
 namespace boost.gregorian
@@ -118,7 +118,7 @@ namespace NativeLayouts
         internal void* block;
     }
 
-    internal unsafe struct bly
+    internal unsafe struct MapStorage
     {
         internal void* block;
     }
@@ -162,14 +162,14 @@ internal struct wz
 }
 
 // Exception information, one slot for each kind.
-internal struct aaj
+internal struct ExceptionInfo
 {
     internal wx x;
     internal wy y;
     internal wz z;
 }
 
-internal struct aak
+internal struct CloneInfo
 {
     internal wx x;
     internal wy y;
@@ -252,37 +252,37 @@ internal partial class Module1
         return (ExceptRecordFiftyNine*)CopyExceptionRecord((fl.except.IException*)target, (fl.except.IException*)source);
     }
 
-    internal static unsafe aaj* AddErrorInfo(aaj* x, wx* v)
+    internal static unsafe ExceptionInfo* AddErrorInfo(ExceptionInfo* x, wx* v)
     {
         x->x = *v;
         return x;
     }
 
-    internal static unsafe aaj* AddErrorInfo(aaj* x, wy* v)
+    internal static unsafe ExceptionInfo* AddErrorInfo(ExceptionInfo* x, wy* v)
     {
         x->y = *v;
         return x;
     }
 
-    internal static unsafe aaj* AddErrorInfo(aaj* x, wz* v)
+    internal static unsafe ExceptionInfo* AddErrorInfo(ExceptionInfo* x, wz* v)
     {
         x->z = *v;
         return x;
     }
 
-    internal static unsafe aak* AddErrorInfo(aak* x, wx* v)
+    internal static unsafe CloneInfo* AddErrorInfo(CloneInfo* x, wx* v)
     {
         x->x = *v;
         return x;
     }
 
-    internal static unsafe aak* AddErrorInfo(aak* x, wy* v)
+    internal static unsafe CloneInfo* AddErrorInfo(CloneInfo* x, wy* v)
     {
         x->y = *v;
         return x;
     }
 
-    internal static unsafe aak* AddErrorInfo(aak* x, wz* v)
+    internal static unsafe CloneInfo* AddErrorInfo(CloneInfo* x, wz* v)
     {
         x->z = *v;
         return x;
@@ -337,12 +337,12 @@ internal partial class Module1
         FreeBlock(&blob->block);
     }
 
-    internal static unsafe void DestroyMap(NativeLayouts.bly* map)
+    internal static unsafe void DestroyMap(NativeLayouts.MapStorage* map)
     {
         FreeBlock(&map->block);
     }
 
-    internal static unsafe void CopyDuration(boost.date_time.xw* target, boost.date_time.xw* source)
+    internal static unsafe void CopyDuration(boost.date_time.time_duration* target, boost.date_time.time_duration* source)
     {
         target->ticks = source->ticks;
     }

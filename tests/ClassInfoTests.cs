@@ -81,7 +81,7 @@ public unsafe class ClassInfoTests
         mcos.COSValue value = new mcos.COSValue();
         Module1.CreateValueObjectHandle(null, &value, &cosi);
         Assert.Same(obj, Module1.GetTypeObjectTarget((dotnetcli.NETTypeObject*)value.pointer));
-        atz pointer = new atz { Base = new mcos.COSInterfacePtr { pointer = &cosi } };
+        CosPointer pointer = new CosPointer { Base = new mcos.COSInterfacePtr { pointer = &cosi } };
         Module1.ReleaseCosPointer(&pointer);
         Assert.Equal(1, cosi.refCount);
         Assert.True(pointer.Base.pointer == null);

@@ -58,7 +58,7 @@ public unsafe class NativeRecordTests
     [Fact]
     public void ExceptionInfoGoesToItsOwnSlot()
     {
-        aaj info = new aaj();
+        ExceptionInfo info = new ExceptionInfo();
         wx function = new wx { value = Text("Run") };
         wz line = new wz { value = 12 };
         Assert.True(Module1.AttachExceptionInfo(&info, &function) == &info);
